@@ -1,0 +1,72 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Microsoft.Win32;
+using PowerControlService;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace PowerControl.Tests
+{
+    /// <summary>
+    /// The service as mono-service runs it, started once in the test process on a test port:
+    /// OnStart loads the XML beside PowerControlService.exe, opens the remoting server and
+    /// re-sends the outputs.
+    /// </summary>
+    public static class Service
+    {
+        public const int Port = 4119;
+        public static readonly string Folder = Path.GetDirectoryName(typeof(PowerControlSVC).Assembly.Location);
+        public static readonly string Xml = Path.Combine(Folder, "PowerControlSvcDevices.xml");
+        public static readonly string EventLogFolder = Path.Combine(Folder, "eventlog");
+        static readonly Lazy<PowerControlSVC> running = new Lazy<PowerControlSVC>(Start);
+
+        public static PowerControlSVC Running { get { return running.Value; } }
+        /// <summary>The RunningPort that the start wrote.</summary>
+        public static string RunningPort;
+
+        static PowerControlSVC Start()
+        {
+            Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + EventLogFolder);
+            RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\PowerControl");
+            object oldPort = key.GetValue("ServerPort"), oldRunningPort = key.GetValue("RunningPort");
+            key.SetValue("ServerPort", Port.ToString());
+            File.WriteAllText(Xml, "<Devices><PowerDevices><PowerDevice><Name>Saved</Name><Port>888</Port>"
+                + "<Output>3</Output><DeviceType>NativeParallel</DeviceType></PowerDevice></PowerDevices></Devices>");
+            PowerControlSVC service = new PowerControlSVC();
+            Call(service, "OnStart", new object[] { new string[0] });
+            RunningPort = (string)Registry.LocalMachine.OpenSubKey(@"SOFTWARE\PowerControl").GetValue("RunningPort");
+            Restore("ServerPort", oldPort);
+            Restore("RunningPort", oldRunningPort);
+            return service;
+        }
+
+        /// <summary>Puts back a registry value of this machine's own service.</summary>
+        public static void Restore(string name, object value)
+        {
+            RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\PowerControl");
+            if (value == null) key.DeleteValue(name, false); else key.SetValue(name, value);
+        }
+
+        public static PowerController Remote(int port = Port)
+        {
+            return (PowerController)Activator.GetObject(typeof(PowerController), "tcp://localhost:" + port + "/RemotePowerControl");
+        }
+
+        /// <summary>Calls a member the program calls but the tests can't name.</summary>
+        public static object Call(object target, string method, params object[] args)
+        {
+            Type type = target as Type ?? target.GetType();
+            return type.GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
+                .Invoke(target is Type ? null : target, args);
+        }
+
+        public static string[] EventLogMessages()
+        {
+            return new EventLog("Application").Entries.Cast<EventLogEntry>().Select(e => e.Message).ToArray();
+        }
+    }
+}
