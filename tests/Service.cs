@@ -22,6 +22,7 @@ namespace PowerControl.Tests
         public static readonly string Folder = Path.GetDirectoryName(typeof(PowerControlSVC).Assembly.Location);
         public static readonly string Xml = Path.Combine(Folder, "PowerControlSvcDevices.xml");
         public static readonly string EventLogFolder = Path.Combine(Folder, "eventlog");
+        public static readonly string StubsLogFolder = Path.Combine(Folder, "stubslog");
         static readonly Lazy<PowerControlSVC> running = new Lazy<PowerControlSVC>(Start);
 
         public static PowerControlSVC Running { get { return running.Value; } }
@@ -31,16 +32,25 @@ namespace PowerControl.Tests
         static PowerControlSVC Start()
         {
             Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + EventLogFolder);
+            if (Directory.Exists(StubsLogFolder)) Directory.Delete(StubsLogFolder, true);
+            Directory.CreateDirectory(StubsLogFolder);
+            Environment.SetEnvironmentVariable("STUBS_LOG_DIR", StubsLogFolder);
             RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\PowerControl");
             object oldPort = key.GetValue("ServerPort"), oldRunningPort = key.GetValue("RunningPort");
             key.SetValue("ServerPort", Port.ToString());
             File.WriteAllText(Xml, "<Devices><PowerDevices><PowerDevice><Name>Saved</Name><Port>888</Port>"
                 + "<Output>3</Output><DeviceType>NativeParallel</DeviceType></PowerDevice></PowerDevices></Devices>");
             PowerControlSVC service = new PowerControlSVC();
-            Call(service, "OnStart", new object[] { new string[0] });
-            RunningPort = (string)Registry.LocalMachine.OpenSubKey(@"SOFTWARE\PowerControl").GetValue("RunningPort");
-            Restore("ServerPort", oldPort);
-            Restore("RunningPort", oldRunningPort);
+            try
+            {
+                Call(service, "OnStart", new object[] { new string[0] });
+                RunningPort = (string)Registry.LocalMachine.OpenSubKey(@"SOFTWARE\PowerControl").GetValue("RunningPort");
+            }
+            finally
+            {
+                Restore("ServerPort", oldPort);
+                Restore("RunningPort", oldRunningPort);
+            }
             return service;
         }
 
@@ -51,8 +61,10 @@ namespace PowerControl.Tests
             if (value == null) key.DeleteValue(name, false); else key.SetValue(name, value);
         }
 
+        /// <summary>A client of the running service; the server's channel is registered first.</summary>
         public static PowerController Remote(int port = Port)
         {
+            running.Value.GetType();
             return (PowerController)Activator.GetObject(typeof(PowerController), "tcp://localhost:" + port + "/RemotePowerControl");
         }
 
@@ -62,6 +74,13 @@ namespace PowerControl.Tests
             Type type = target as Type ?? target.GetType();
             return type.GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
                 .Invoke(target is Type ? null : target, args);
+        }
+
+        /// <summary>The writes that a device stand-in recorded for one port or card.</summary>
+        public static string[] Writes(string file, string device)
+        {
+            string path = Path.Combine(StubsLogFolder, file);
+            return File.Exists(path) ? File.ReadAllLines(path).Where(l => l.StartsWith(device + " outputs ")).ToArray() : new string[0];
         }
 
         public static string[] EventLogMessages()

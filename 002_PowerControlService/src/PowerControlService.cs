@@ -360,7 +360,6 @@ namespace PowerControlService
                     try
                     {
                         OutputParallel(Convert.ToInt32(port), output, triggeroutput);
-                        SetStateUnknown(port.ToString(), false);
                     }
                     catch
                     {
@@ -378,7 +377,6 @@ namespace PowerControlService
                     try
                     {
                         OutputK8055(Convert.ToInt32(port), output, triggeroutput);
-                        SetStateUnknown(port.ToString(), false);
                     }
                     catch
                     {
