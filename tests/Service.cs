@@ -32,8 +32,11 @@ namespace PowerControl.Tests
         static PowerControlSVC Start()
         {
             Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + EventLogFolder);
-            if (Directory.Exists(StubsLogFolder)) Directory.Delete(StubsLogFolder, true);
-            Directory.CreateDirectory(StubsLogFolder);
+            foreach (string folder in new[] { EventLogFolder, StubsLogFolder })
+            {
+                if (Directory.Exists(folder)) Directory.Delete(folder, true);
+                Directory.CreateDirectory(folder);
+            }
             Environment.SetEnvironmentVariable("STUBS_LOG_DIR", StubsLogFolder);
             RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\PowerControl");
             object oldPort = key.GetValue("ServerPort"), oldRunningPort = key.GetValue("RunningPort");
