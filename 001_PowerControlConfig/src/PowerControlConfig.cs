@@ -12,6 +12,7 @@ using Microsoft.Win32;
 using System.ServiceProcess;
 using System.Runtime.InteropServices;
 using PowerControlService;
+using PowerTray;
 #endregion
 
 namespace PowerControlConfig
@@ -221,6 +222,7 @@ namespace PowerControlConfig
 				settingkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\PowerControl",true);
 				string retsetting;
 				retsetting = (string)settingkey.GetValue(Setting);
+				settingkey.Close();
 				if (retsetting!=null)
 					return retsetting;
 
@@ -240,6 +242,7 @@ namespace PowerControlConfig
 				RegistryKey testkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey ("SOFTWARE\\PowerControl",true);
 				// Just to use testkey.
 				testkey.GetType();
+				testkey.Close();
 			}
 			catch
 			{
