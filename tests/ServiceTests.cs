@@ -61,6 +61,8 @@ namespace PowerControl.Tests
         public void ADamagedOrMissingFileIsLoggedAndKeepsTheList()
         {
             string saved = File.ReadAllText(Service.Xml);
+            Func<int> loadErrors = () => Service.EventLogMessages().Count(m => m.StartsWith("There was an error loading the config to XML:"));
+            int before = loadErrors();
             try
             {
                 File.WriteAllText(Service.Xml, "<Devices><PowerDevices>");
@@ -72,7 +74,7 @@ namespace PowerControl.Tests
             {
                 File.WriteAllText(Service.Xml, saved);
             }
-            Assert.Equal(2, Service.EventLogMessages().Count(m => m.StartsWith("There was an error loading the config to XML:")));
+            Assert.Equal(before + 2, loadErrors());
             Assert.Contains("Saved", Names(Service.Remote().GetDevices()));
         }
 
