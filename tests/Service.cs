@@ -57,26 +57,25 @@ namespace PowerControl.Tests
             return service;
         }
 
-        /// <summary>Puts back a registry value of this machine's own service.</summary>
-        public static void Restore(string name, object value)
+        /// <summary>Puts back a registry value of this machine's own programs (HKLM\SOFTWARE\PowerControl unless named).</summary>
+        public static void Restore(string name, object value, RegistryKey root = null, string path = @"SOFTWARE\PowerControl")
         {
-            RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\PowerControl");
+            RegistryKey key = (root ?? Registry.LocalMachine).CreateSubKey(path);
             if (value == null) key.DeleteValue(name, false); else key.SetValue(name, value);
         }
 
         /// <summary>A client of the running service; the server's channel is registered first.</summary>
-        public static PowerController Remote(int port = Port)
+        public static PowerController Remote()
         {
             running.Value.GetType();
-            return (PowerController)Activator.GetObject(typeof(PowerController), "tcp://localhost:" + port + "/RemotePowerControl");
+            return (PowerController)Activator.GetObject(typeof(PowerController), "tcp://localhost:" + Port + "/RemotePowerControl");
         }
 
         /// <summary>Calls a member the program calls but the tests can't name.</summary>
         public static object Call(object target, string method, params object[] args)
         {
-            Type type = target as Type ?? target.GetType();
-            return type.GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
-                .Invoke(target is Type ? null : target, args);
+            return target.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(target, args);
         }
 
         /// <summary>The writes that a device stand-in recorded for one port or card.</summary>
@@ -88,7 +87,7 @@ namespace PowerControl.Tests
 
         public static string[] EventLogMessages()
         {
-            return new EventLog("Application").Entries.Cast<EventLogEntry>().Select(e => e.Message).ToArray();
+            return EventLog.Exists("Application") ? new EventLog("Application").Entries.Cast<EventLogEntry>().Select(e => e.Message).ToArray() : new string[0];
         }
     }
 }

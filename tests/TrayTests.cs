@@ -31,10 +31,9 @@ namespace PowerControl.Tests
 
         public void Dispose()
         {
-            RegistryKey run = Registry.CurrentUser.CreateSubKey(Run), settings = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\PowerControl");
-            if (runValue == null) run.DeleteValue("PowerTray", false); else run.SetValue("PowerTray", runValue);
-            if (showDescription == null) settings.DeleteValue("ShowDescriptopOnMenu", false); else settings.SetValue("ShowDescriptopOnMenu", showDescription);
-            if (startMinimized == null) settings.DeleteValue("StartMin", false); else settings.SetValue("StartMin", startMinimized);
+            Service.Restore("PowerTray", runValue, Registry.CurrentUser, Run);
+            Service.Restore("ShowDescriptopOnMenu", showDescription, Registry.CurrentUser);
+            Service.Restore("StartMin", startMinimized, Registry.CurrentUser);
         }
 
         static void SaveDevices(params string[] nameAndHost)
@@ -124,6 +123,8 @@ namespace PowerControl.Tests
                 bool wasOn = Service.Remote().GetState("Saved");
                 Service.Call(tray, "MenuStripPowerTray_ItemClicked", menu, new ToolStripItemClickedEventArgs(menu.Items[2]));
                 Assert.NotEqual(wasOn, Service.Remote().GetState("Saved"));
+                Service.Call(tray, "MenuStripPowerTray_ItemClicked", menu, new ToolStripItemClickedEventArgs(menu.Items[2]));
+                Assert.Equal(wasOn, Service.Remote().GetState("Saved"));
 
                 Forms.Get<CheckBox>(tray, "cb_showDescript").Checked = true;
                 Service.Call(tray, "notifyIcon1_MouseClick", null, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
