@@ -151,8 +151,8 @@ namespace PowerControl.Tests
         [Fact]
         public void TheServicePanelEnablesStartsStopsAndDisablesTheServiceOnTheChangedPort()
         {
-            object serverPort = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\PowerControl").GetValue("ServerPort");
-            object runningPort = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\PowerControl").GetValue("RunningPort");
+            RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\PowerControl");
+            object serverPort = key.GetValue("ServerPort"), runningPort = key.GetValue("RunningPort");
             using (PowerControlConfig.PowerControlConfig config = Open("4219"))
             {
                 TextBox status = Forms.Get<TextBox>(config, "tb_serviceStatus");
