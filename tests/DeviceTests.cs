@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -42,8 +43,11 @@ namespace PowerControl.Tests
         public void ATriggerModeDevicePulsesAndReadsOffAgain()
         {
             remote.AddDevice("Bell", "891", 1, true, PowerDevice.DeviceTypes.NativeParallel);
+            string savedOff = @"<Name>Bell</Name>\s*<IsOn>false</IsOn>";
             remote.Toggle("Bell");
+            Assert.Matches(savedOff, File.ReadAllText(Service.Xml));
             remote.TurnOn("Bell");
+            Assert.Matches(savedOff, File.ReadAllText(Service.Xml));
             remote.RemoveDevice("Bell");
             Assert.Equal(new[] { "00000010", "00000000", "00000010", "00000000" },
                 Service.Writes("inpout32.log", "port 891").Select(w => w.Split(' ').Last()));

@@ -139,6 +139,7 @@ namespace PowerControlService
                     if (device.UseTriggerMode)
                     {
                         device.IsOn = false;
+                        PowerControlSVC.SaveConfig();
                         break;
                     }
                     break;
@@ -175,6 +176,7 @@ namespace PowerControlService
                     if (device.UseTriggerMode)
                     {
                         device.IsOn = false;
+                        PowerControlSVC.SaveConfig();
                         break;
                     }
                     break;
@@ -259,10 +261,12 @@ namespace PowerControlService
             try
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(PowerDevices));
-                XmlTextReader DevicesFile = new XmlTextReader(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\PowerControlSvcDevices.xml");
-                DevicesFile.XmlResolver = null;
-                CurrentDevices = (PowerDevices)serializer.Deserialize(DevicesFile);
-                DevicesFile.Close();
+                using (XmlTextReader DevicesFile = new XmlTextReader(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\PowerControlSvcDevices.xml"))
+                {
+                    DevicesFile.XmlResolver = null;
+                    CurrentDevices = (PowerDevices)serializer.Deserialize(DevicesFile);
+                    DevicesFile.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -309,6 +313,7 @@ namespace PowerControlService
             {
                 Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\PowerControl", true);
                 string SettingValue = (string)key.GetValue(Setting);
+                key.Close();
                 if (SettingValue != null)
                 {
                     return SettingValue;
@@ -331,6 +336,7 @@ namespace PowerControlService
             {
                 Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\PowerControl", true);
                 key.GetType();
+                key.Close();
                 //path exists
             }
             catch
@@ -634,14 +640,16 @@ namespace PowerControlService
             string IP = PortDetails[0];
             int Port = Convert.ToInt32(PortDetails[1]);
             //create a socket and connect to server
-            Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-            s.Connect(IP, Port);
-            //start sending
-            byte[] SendingBuffer = null;
-            SendingBuffer = new byte[1];
-            SendingBuffer[0] = Convert.ToByte(value);
-            s.Send(SendingBuffer);
-            s.Close();
+            using (Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+            {
+                s.Connect(IP, Port);
+                //start sending
+                byte[] SendingBuffer = null;
+                SendingBuffer = new byte[1];
+                SendingBuffer[0] = Convert.ToByte(value);
+                s.Send(SendingBuffer);
+                s.Close();
+            }
         }
     }
     public class PortAccess
