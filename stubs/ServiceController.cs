@@ -49,6 +49,11 @@ namespace System.ServiceProcess
             Process.Start("kill", "-TERM " + service.Id).WaitForExit();
         }
 
+        /// <summary>Holds no service manager handle, so there is nothing to release.</summary>
+        public void Close()
+        {
+        }
+
         /// <summary>The live mono-service process of the service, or null.</summary>
         private Process ServiceProcess()
         {

@@ -440,6 +440,7 @@ namespace PowerControlConfig
 				MsgBox("Service not Accessible","The status of the local PowerControl service is unknown.","Make sure the service is installed correctly.","");
 				Application.Exit();
 			}
+			sc.Close();
 		}
 
 
