@@ -228,9 +228,11 @@ namespace PowerTray
 
             if (runkey.GetValue("PowerTray") == null)
             {
+                runkey.Close();
                 return false;
             }
 
+            runkey.Close();
             return true;
         }
 
@@ -254,6 +256,7 @@ namespace PowerTray
                 // off.
                 runkey.DeleteValue("PowerTray", false);
             }
+            runkey.Close();
         }
 
         /// <summary>
@@ -269,6 +272,7 @@ namespace PowerTray
                 // The cast expects a string value. A value of another registry type throws here
                 // and also falls back to the default.
                 string SubKey = (string)MySubKey.GetValue(Setting);
+                MySubKey.Close();
                 if (SubKey != null)
                 {
                     return SubKey;
@@ -298,6 +302,7 @@ namespace PowerTray
                 {
                     throw new Exception();
                 }
+                MySubKey.Close();
             }
             catch
             {
@@ -452,17 +457,24 @@ namespace PowerTray
                 // This serializer has no empty default namespace, which matches the file
                 // Saveconfig writes without namespaces.
                 XmlSerializer _xser = new XmlSerializer(typeof(PowerTrayDevices));
-                XmlTextReader _xtr = new XmlTextReader(GetUserDataPath() + @"\PowerControlDevices.xml");
-                // A null resolver stops external entities and DTDs in the file from being fetched.
-                _xtr.XmlResolver = null;
-                // Any failure, such as a missing file on first run or bad XML, is swallowed and
-                // the empty list from the field initializer is kept.
-                this._ptdevices = (PowerTrayDevices)_xser.Deserialize(_xtr);
-                _xtr.Close();
+                using (XmlTextReader _xtr = new XmlTextReader(GetUserDataPath() + @"\PowerControlDevices.xml"))
+                {
+                    // A null resolver stops external entities and DTDs in the file from being fetched.
+                    _xtr.XmlResolver = null;
+                    // On any failure, such as a missing file on first run or bad XML, the empty
+                    // list from the field initializer is kept.
+                    this._ptdevices = (PowerTrayDevices)_xser.Deserialize(_xtr);
+                    _xtr.Close();
+                }
             }
-            catch
+            catch (Exception _ex)
             {
-             
+                // A file that is there but can't be read is reported, as the next save writes
+                // over it.
+                if (File.Exists(GetUserDataPath() + @"\PowerControlDevices.xml"))
+                {
+                    MsgBox("Error", "There was an error loading the config from XML:", _ex.Message, "");
+                }
             }
 
             //load the load on start value from registry
