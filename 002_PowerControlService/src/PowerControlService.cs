@@ -615,22 +615,6 @@ namespace PowerControlService
         }
     }
 
-    static class Program
-    {
-        /// <summary>
-        /// The main entry point for the application.
-        /// </summary>
-        static void Main()
-        {
-            ServiceBase[] ServicesToRun;
-            ServicesToRun = new ServiceBase[] 
-			{ 
-				new PowerControlSVC() 
-			};
-            ServiceBase.Run(ServicesToRun);
-        }
-    }
-
     class IpPortAccess
     {
         public static void Output(string port, int value)
