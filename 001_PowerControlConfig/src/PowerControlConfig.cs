@@ -253,7 +253,7 @@ namespace PowerControlConfig
 			try 
 			{
 				RegistryKey settingkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey ("SOFTWARE\\PowerControl",true);
-				settingkey.SetValue(Setting,Value.ToString());
+				settingkey.SetValue(Setting,Value);
 				settingkey.Close();
 			}
 			catch

@@ -189,7 +189,7 @@ namespace PowerControlService
         }
         public System.Collections.IEnumerator GetEnumerator()
         {
-            return ((IEnumerator)powerdevices.GetEnumerator());
+            return powerdevices.GetEnumerator();
         }
         public void Clear()
         {
@@ -347,7 +347,7 @@ namespace PowerControlService
             try
             {
                 Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\PowerControl", true);
-                key.SetValue(Setting, Value.ToString());
+                key.SetValue(Setting, Value);
                 key.Close();
             }
             catch
@@ -370,7 +370,7 @@ namespace PowerControlService
                     catch
                     {
                         elw.WriteLog("Invalid parallel port (" + port + ")", EventLogEntryType.Error, 330);
-                        SetStateUnknown(port.ToString(), true);
+                        SetStateUnknown(port, true);
                     }
                     break;
                 case PowerDevice.DeviceTypes.PrintServer:
@@ -387,7 +387,7 @@ namespace PowerControlService
                     catch
                     {
                         elw.WriteLog("Invalid K8055 port (" + port + ")", EventLogEntryType.Error, 331);
-                        SetStateUnknown(port.ToString(), true);
+                        SetStateUnknown(port, true);
                     }
                     break;
             }
@@ -409,7 +409,7 @@ namespace PowerControlService
                     catch
                     {
                         elw.WriteLog("Invalid parallel port (" + port + ")", EventLogEntryType.Error, 330);
-                        SetStateUnknown(port.ToString(), true);
+                        SetStateUnknown(port, true);
                     }
                 }
             }
@@ -470,7 +470,7 @@ namespace PowerControlService
                                 output += 1;
                                 if (device.UseTriggerMode)
                                 {
-                                    trigger = trigger + +1;
+                                    trigger += 1;
                                 }
                             }
                             break;
@@ -628,8 +628,7 @@ namespace PowerControlService
             {
                 s.Connect(IP, Port);
                 //start sending
-                byte[] SendingBuffer = null;
-                SendingBuffer = new byte[1];
+                byte[] SendingBuffer = new byte[1];
                 SendingBuffer[0] = Convert.ToByte(value);
                 s.Send(SendingBuffer);
                 s.Close();

@@ -137,11 +137,10 @@ namespace PowerTray
                         ptdmenuitm.Font = new Font("Tahoma", 9);
 
                         //get the power state
-                        PowerControlService.PowerController _pc = new PowerController();
                         // Each refresh asks the remote service for every connected device's state,
                         // so opening the menu costs one round trip per device. A host that does
                         // not answer throws here and lands in the catch below.
-                        _pc = (PowerControlService.PowerController)Activator.GetObject(typeof(PowerControlService.PowerController), "tcp://" + _pt.Host + "/RemotePowerControl");
+                        PowerControlService.PowerController _pc = (PowerControlService.PowerController)Activator.GetObject(typeof(PowerControlService.PowerController), "tcp://" + _pt.Host + "/RemotePowerControl");
 
                         //if the point is on
                         if (_pc.GetState(_pt.Name))
@@ -248,7 +247,7 @@ namespace PowerTray
             {
                 // The current executable path is stored, so moving the program leaves a stale
                 // startup entry until this is saved again.
-                runkey.SetValue("PowerTray", Application.ExecutablePath.ToString());
+                runkey.SetValue("PowerTray", Application.ExecutablePath);
             }
             else //otherwise remove it
             {
@@ -311,7 +310,7 @@ namespace PowerTray
             try
             {
                 RegistryKey MySubKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\PowerControl", true);
-                MySubKey.SetValue(Setting, Value.ToString());
+                MySubKey.SetValue(Setting, Value);
                 MySubKey.Close();
             }
             catch
@@ -482,7 +481,7 @@ namespace PowerTray
             //load the  visible descriptions on context menu value from registry
             cb_showDescript.Checked = Convert.ToBoolean(GetSetting("ShowDescriptopOnMenu", "False"));
             //load the startup minimised value from registry
-            cb_startMin.Checked = Convert.ToBoolean((GetSetting("StartMin", "False").ToString()));
+            cb_startMin.Checked = Convert.ToBoolean(GetSetting("StartMin", "False"));
         }
 
         #endregion
@@ -589,11 +588,10 @@ namespace PowerTray
                 try
                 {
                     //try and connect to the power control service
-                    PowerControlService.PowerController _pc = new PowerController();
                     // A fresh remote proxy is made for every click, and the host comes from the
                     // menu item, not from the device list. The menu is rebuilt only after a toggle
                     // succeeds.
-                    _pc = (PowerControlService.PowerController)Activator.GetObject(typeof(PowerControlService.PowerController), "tcp://" + _ptitem.Host + "/RemotePowerControl");
+                    PowerControlService.PowerController _pc = (PowerControlService.PowerController)Activator.GetObject(typeof(PowerControlService.PowerController), "tcp://" + _ptitem.Host + "/RemotePowerControl");
 
                     //toggle the power
                     _pc.Toggle(_ptitem.Name);
