@@ -395,10 +395,10 @@ namespace PowerTray
             {
                 //create the xml file that stores the power devices
                 XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(PowerTrayDevices), "");
-                // Encoding 0 is the system default ANSI code page, so names with characters
+                // Encoding.Default is the system default ANSI code page, so names with characters
                 // outside that page may not round-trip. The file lives under the user's roaming
                 // application data folder.
-                XmlTextWriter tx = new XmlTextWriter(GetUserDataPath() + @"\PowerControlDevices.xml", Encoding.GetEncoding(0));
+                XmlTextWriter tx = new XmlTextWriter(GetUserDataPath() + @"\PowerControlDevices.xml", Encoding.Default);
 
                 tx.Formatting = Formatting.Indented;
 
