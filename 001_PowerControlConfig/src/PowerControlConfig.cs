@@ -35,8 +35,8 @@ namespace PowerControlConfig
 		private System.Windows.Forms.ColumnHeader ch_output;
 		private System.Windows.Forms.ColumnHeader ch_triggerMode;
 		private System.Windows.Forms.ColumnHeader ch_isOn;
-		private System.Windows.Forms.Button button2;
-		private System.Windows.Forms.Button button8;
+		private System.Windows.Forms.Button btn_help;
+		private System.Windows.Forms.Button btn_ok;
 		private System.Windows.Forms.Button btn_serviceEnableDisable;
 		private System.Windows.Forms.Button btn_startStopService;
 		private System.Windows.Forms.TextBox tb_serviceStatus;
@@ -428,9 +428,9 @@ namespace PowerControlConfig
 
 			try
 			{
-            	string strAutorunging = ServiceManager.GetStartupType("PowerControl").ToString().Replace("_"," ") + " - ";
-				string strDevStatusging = sc.Status.ToString();
-				tb_serviceStatus.Text = strAutorunging + " " + strDevStatusging + " " + runningPort;
+            	string strStartupType = ServiceManager.GetStartupType("PowerControl").ToString().Replace("_"," ") + " - ";
+				string strServiceStatus = sc.Status.ToString();
+				tb_serviceStatus.Text = strStartupType + " " + strServiceStatus + " " + runningPort;
 			}
 			catch
 			{
@@ -473,8 +473,8 @@ namespace PowerControlConfig
 		{
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(PowerControlConfig));
-            this.button2 = new System.Windows.Forms.Button();
-            this.button8 = new System.Windows.Forms.Button();
+            this.btn_help = new System.Windows.Forms.Button();
+            this.btn_ok = new System.Windows.Forms.Button();
             this.btn_refresh = new System.Windows.Forms.Button();
             this.btn_changeTarget = new System.Windows.Forms.Button();
             this.lbl_managing = new System.Windows.Forms.Label();
@@ -505,25 +505,25 @@ namespace PowerControlConfig
             this.gb_serviceControl.SuspendLayout();
             this.SuspendLayout();
             // 
-            // button2
+            // btn_help
             // 
-            this.button2.Location = new System.Drawing.Point(6, 353);
-            this.button2.Name = "button2";
-            this.button2.Size = new System.Drawing.Size(87, 23);
-            this.button2.TabIndex = 120;
-            this.button2.Text = "Help / About";
-            this.button2.UseVisualStyleBackColor = true;
-            this.button2.Click += new System.EventHandler(this.btn_help_Click);
+            this.btn_help.Location = new System.Drawing.Point(6, 353);
+            this.btn_help.Name = "btn_help";
+            this.btn_help.Size = new System.Drawing.Size(87, 23);
+            this.btn_help.TabIndex = 120;
+            this.btn_help.Text = "Help / About";
+            this.btn_help.UseVisualStyleBackColor = true;
+            this.btn_help.Click += new System.EventHandler(this.btn_help_Click);
             // 
-            // button8
+            // btn_ok
             // 
-            this.button8.Location = new System.Drawing.Point(364, 353);
-            this.button8.Name = "button8";
-            this.button8.Size = new System.Drawing.Size(75, 23);
-            this.button8.TabIndex = 110;
-            this.button8.Text = "OK";
-            this.button8.UseVisualStyleBackColor = true;
-            this.button8.Click += new System.EventHandler(this.btn_ok_Click);
+            this.btn_ok.Location = new System.Drawing.Point(364, 353);
+            this.btn_ok.Name = "btn_ok";
+            this.btn_ok.Size = new System.Drawing.Size(75, 23);
+            this.btn_ok.TabIndex = 110;
+            this.btn_ok.Text = "OK";
+            this.btn_ok.UseVisualStyleBackColor = true;
+            this.btn_ok.Click += new System.EventHandler(this.btn_ok_Click);
             // 
             // btn_refresh
             // 
@@ -772,8 +772,8 @@ namespace PowerControlConfig
             this.ControlBox = false;
             this.Controls.Add(this.gb_serviceControl);
             this.Controls.Add(this.gb_devices);
-            this.Controls.Add(this.button2);
-            this.Controls.Add(this.button8);
+            this.Controls.Add(this.btn_help);
+            this.Controls.Add(this.btn_ok);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.MaximizeBox = false;
