@@ -127,7 +127,7 @@ namespace PowerControl.Tests
                 Assert.Equal(wasOn, Service.Remote().GetState("Saved"));
 
                 Forms.Get<CheckBox>(tray, "cb_showDescript").Checked = true;
-                Service.Call(tray, "notifyIcon1_MouseClick", null, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+                Service.Call(tray, "ntico_powerTrayMenu_MouseClick", null, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
                 Assert.Equal("Saved - Desk", menu.Items[2].Text);
 
                 Service.Call(tray, "HideSetup");

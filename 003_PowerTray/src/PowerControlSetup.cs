@@ -270,11 +270,11 @@ namespace PowerTray
                 RegistryKey MySubKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\PowerControl", true);
                 // The cast expects a string value. A value of another registry type throws here
                 // and also falls back to the default.
-                string SubKey = (string)MySubKey.GetValue(Setting);
+                string SettingValue = (string)MySubKey.GetValue(Setting);
                 MySubKey.Close();
-                if (SubKey != null)
+                if (SettingValue != null)
                 {
-                    return SubKey;
+                    return SettingValue;
                 }
                 else
                 {
@@ -566,7 +566,7 @@ namespace PowerTray
         /// <summary>
         ///  refresh the tray menu
         /// </summary>
-        private void notifyIcon1_MouseClick(object sender, MouseEventArgs e)
+        private void ntico_powerTrayMenu_MouseClick(object sender, MouseEventArgs e)
         {
             // A single click rebuilds the menu, which polls every connected device before the
             // context menu shows its states.
@@ -727,7 +727,7 @@ namespace PowerTray
             this.ntico_powerTrayMenu.Icon = ((System.Drawing.Icon)(resources.GetObject("ntico_powerTrayMenu.Icon")));
             this.ntico_powerTrayMenu.Text = "PowerTray";
             this.ntico_powerTrayMenu.Visible = true;
-            this.ntico_powerTrayMenu.MouseClick += new System.Windows.Forms.MouseEventHandler(this.notifyIcon1_MouseClick);
+            this.ntico_powerTrayMenu.MouseClick += new System.Windows.Forms.MouseEventHandler(this.ntico_powerTrayMenu_MouseClick);
             this.ntico_powerTrayMenu.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.ntico_powerTrayMenu_MouseDoubleClick);
             // 
             // cntxstrip_powerControlMenu
